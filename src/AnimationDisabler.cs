@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimationDisabler : MonoBehaviour
+{
+	public void Disable()
+	{
+		Destroy(this.gameObject);
+	}
+}

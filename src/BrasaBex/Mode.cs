@@ -1,0 +1,11 @@
+namespace BrasaBex
+{
+    /// <summary>
+    /// Analytics run mode, either DEBUG or PROD.
+    /// </summary>
+    public enum Mode
+    {
+        DEBUG,
+        PROD
+    }
+}

@@ -1,0 +1,6 @@
+namespace BrataRen.Framework.Services {
+    /// <summary>
+    /// Configuration check returning true or false.
+    /// </summary>
+    public delegate bool ConfigurationFunction();
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Framework service kinds.
+/// </summary>
+public enum FrameworkServices {
+	Advertising,
+	Analytics,
+	Audio,
+    Database,
+	Settings,
+	UserService
+}

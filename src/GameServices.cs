@@ -1,7 +1,6 @@
 using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.AudioService;
 using BrataRen.Framework.Services.Database;
-using BrataRen.Framework.Services.Notifications;
 using System.Collections.Generic;
 
 public static class GameServices {

@@ -33,7 +33,7 @@ namespace BrataRen.Framework.Services.Database
 		/// Initializes a new instance of the <see cref="BrataRen.Framework.Services.Database.MultiBackendDatabase"/> class.
 		/// </summary>
 		/// <param name="backEndDBs">Backing databases.</param>
-		public MultiBackendDatabase (IDataStore[] backEndDBs)
+		public MultiBackendDatabase (params IDataStore[] backEndDBs)
 		{
 			_localDB = new Dictionary<Type, Dictionary<object, object>> ();
 			_localDB [typeof(int)] = new Dictionary<object, object> ();

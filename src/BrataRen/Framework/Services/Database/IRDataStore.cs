@@ -1,0 +1,30 @@
+namespace BrataRen.Framework.Services.Database
+{
+	/// <summary>
+	/// The reads of a data store.
+	/// </summary>
+	public interface IRDataStore
+	{
+		/// <summary>
+		/// Gets the value stored under the key, with its own type, or the default when the key is missing.
+		/// </summary>
+		object this [object key, object defaultValue] { get; }
+
+		bool HasKey (object key);
+
+		/// <summary>
+		/// Gets every key held.
+		/// </summary>
+		object[] GetKeys ();
+
+		float GetFloat (object key, float def);
+
+		long GetLong (object key, long def);
+
+		int GetInt (object key, int def);
+
+		string GetString (object key, string def);
+
+		bool GetBool (object key, bool def);
+	}
+}

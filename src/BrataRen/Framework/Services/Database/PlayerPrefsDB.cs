@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace BrataRen.Framework.Services.Database
+{
+	/// <summary>
+	/// A data store on PlayerPrefs. PlayerPrefs holds only int, float and string, so longs are kept as strings
+	/// and bools as ints, and each key's type is kept in an index of keys, itself saved in PlayerPrefs as JSON.
+	/// Keys are stored by their ToString(), after the prefix.
+	/// </summary>
+	public class PlayerPrefsDB : IDataStore
+	{
+		#region fields
+
+		const string INDEX_KEY = "PlayerPrefsDB.keys";
+		const string INT = "int";
+		const string LONG = "long";
+		const string FLOAT = "float";
+		const string BOOL = "bool";
+		const string STRING = "string";
+
+		/// <summary>
+		/// When set, every write persists at once, as if flush were passed.
+		/// </summary>
+		bool _alwaysFlush;
+
+		/// <summary>
+		/// Put before every key in PlayerPrefs.
+		/// </summary>
+		string _prefix;
+
+		/// <summary>
+		/// Each key held, with the type of its value.
+		/// </summary>
+		Dictionary<string, string> _types;
+
+		EventBroadcaster<object> _broadcaster = new EventBroadcaster<object> ();
+
+		#endregion
+
+		#region initialization
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="BrataRen.Framework.Services.Database.PlayerPrefsDB"/> class,
+		/// reading back the index of keys saved before.
+		/// </summary>
+		/// <param name="alwaysFlush">If set to <c>true</c> every write persists at once.</param>
+		/// <param name="prefix">Put before every key in PlayerPrefs.</param>
+		public PlayerPrefsDB (bool alwaysFlush, string prefix)
+		{
+			_alwaysFlush = alwaysFlush;
+			_prefix = prefix;
+			_types = JsonConvert.DeserializeObject<Dictionary<string, string>> (PlayerPrefs.GetString (_prefix + INDEX_KEY, "{}"));
+		}
+
+		#endregion
+
+		#region utility
+
+		string PrefsKey (object key)
+		{
+			return _prefix + key;
+		}
+
+		/// <summary>
+		/// Records the key with its type, tells the listeners, and persists when asked.
+		/// </summary>
+		void Written (object key, object value, string type, bool flush)
+		{
+			_types [key.ToString ()] = type;
+			PlayerPrefs.SetString (_prefix + INDEX_KEY, JsonConvert.SerializeObject (_types));
+			this.FireListeners (key, value);
+			if (flush || _alwaysFlush)
+			{
+				PersistData ();
+			}
+		}
+
+		#endregion
+
+		#region IWDataStore
+
+		public void SetFloat (object key, float valueToSet, bool flush=false)
+		{
+			PlayerPrefs.SetFloat (PrefsKey (key), valueToSet);
+			Written (key, valueToSet, FLOAT, flush);
+		}
+
+		public void SetLong (object key, long valueToSet, bool flush=false)
+		{
+			PlayerPrefs.SetString (PrefsKey (key), valueToSet.ToString ());
+			Written (key, valueToSet, LONG, flush);
+		}
+
+		public void SetInt (object key, int valueToSet, bool flush=false)
+		{
+			PlayerPrefs.SetInt (PrefsKey (key), valueToSet);
+			Written (key, valueToSet, INT, flush);
+		}
+
+		public void SetString (object key, string valueToSet, bool flush=false)
+		{
+			PlayerPrefs.SetString (PrefsKey (key), valueToSet);
+			Written (key, valueToSet, STRING, flush);
+		}
+
+		public void SetBool (object key, bool valueToSet, bool flush=false)
+		{
+			PlayerPrefs.SetInt (PrefsKey (key), valueToSet ? 1 : 0);
+			Written (key, valueToSet, BOOL, flush);
+		}
+
+		public void Remove (object key)
+		{
+			if (_types.Remove (key.ToString ()))
+			{
+				PlayerPrefs.DeleteKey (PrefsKey (key));
+				PlayerPrefs.SetString (_prefix + INDEX_KEY, JsonConvert.SerializeObject (_types));
+			}
+		}
+
+		/// <summary>
+		/// Saves PlayerPrefs.
+		/// </summary>
+		public void PersistData ()
+		{
+			PlayerPrefs.Save ();
+		}
+
+		/// <summary>
+		/// Deletes this store's keys and its index, leaving other PlayerPrefs alone.
+		/// </summary>
+		public void DeleteAll ()
+		{
+			foreach (string key in _types.Keys)
+			{
+				PlayerPrefs.DeleteKey (_prefix + key);
+			}
+			_types.Clear ();
+			PlayerPrefs.DeleteKey (_prefix + INDEX_KEY);
+		}
+
+		/// <summary>
+		/// Sets an int, long, float, bool or string by its type.
+		/// </summary>
+		public object this [object key]
+		{
+			set
+			{
+				switch (value)
+				{
+					case int i: SetInt (key, i); break;
+					case long l: SetLong (key, l); break;
+					case float f: SetFloat (key, f); break;
+					case bool b: SetBool (key, b); break;
+					case string s: SetString (key, s); break;
+					default: throw new ArgumentException ("[PlayerPrefsDB] Cannot store a " + value.GetType ());
+				}
+			}
+		}
+
+		#endregion
+
+		#region IRDataStore
+
+		/// <summary>
+		/// Gets the value with the type it was stored with, or the default value when the key is missing.
+		/// </summary>
+		public object this [object key, object defaultValue]
+		{
+			get
+			{
+				string type;
+				if (!_types.TryGetValue (key.ToString (), out type))
+				{
+					return defaultValue;
+				}
+				switch (type)
+				{
+					case INT: return PlayerPrefs.GetInt (PrefsKey (key));
+					case LONG: return long.Parse (PlayerPrefs.GetString (PrefsKey (key)));
+					case FLOAT: return PlayerPrefs.GetFloat (PrefsKey (key));
+					case BOOL: return PlayerPrefs.GetInt (PrefsKey (key)) == 1;
+					default: return PlayerPrefs.GetString (PrefsKey (key));
+				}
+			}
+		}
+
+		public bool HasKey (object key)
+		{
+			return _types.ContainsKey (key.ToString ());
+		}
+
+		public object[] GetKeys ()
+		{
+			return new List<object> (_types.Keys).ToArray ();
+		}
+
+		public float GetFloat (object key, float def)
+		{
+			return this [key, null] is float value ? value : def;
+		}
+
+		public long GetLong (object key, long def)
+		{
+			return this [key, null] is long value ? value : def;
+		}
+
+		public int GetInt (object key, int def)
+		{
+			return this [key, null] is int value ? value : def;
+		}
+
+		public string GetString (object key, string def)
+		{
+			return this [key, null] is string value ? value : def;
+		}
+
+		public bool GetBool (object key, bool def)
+		{
+			return this [key, null] is bool value ? value : def;
+		}
+
+		#endregion
+
+		#region IListenable`object`
+		public EventBroadcaster<object> Broadcaster
+		{
+			get
+			{
+				return _broadcaster;
+			}
+		}
+		#endregion
+	}
+}

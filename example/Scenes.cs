@@ -41,7 +41,9 @@ public static class Scenes
     public static void Editor()
     {
         NewCamera(new Vector3(0, 0, -10), Quaternion.identity);
-        Fill(new GameObject("LevelEditor").AddComponent<LevelEditor.Main>(), NewUI("Canvas", null).transform);
+        var editor = new GameObject("LevelEditor").AddComponent<LevelEditor.Main>();
+        Fill(editor, NewUI("Canvas", null).transform);
+        editor.Highlighter.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("LevelEditor/highlighter");
     }
 
     static Camera NewCamera(Vector3 position, Quaternion rotation)

@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the example as the README does, in a device folder of its own, feeds it commands and
+/// gives back all it printed.
+/// </summary>
+public sealed class Play : IDisposable
+{
+    public readonly string Data = Directory.CreateTempSubdirectory("box-test").FullName;
+
+    public string Run(int scene, string commands, string proxy = null)
+    {
+        return Start("Example.dll", scene.ToString(), commands, proxy).StandardOutput.ReadToEnd();
+    }
+
+    public Process Start(string program, string argument, string input = null, string proxy = null)
+    {
+        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, program) + " " + argument)
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        info.Environment["UNITY_PERSISTENT_DATA_PATH"] = Data;
+        if (proxy != null)
+            info.Environment["http_proxy"] = proxy;
+        Process process = Process.Start(info);
+        if (input != null)
+        {
+            process.StandardInput.Write(input.Replace("; ", "\n") + "\n");
+            process.StandardInput.Close();
+        }
+        return process;
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(Data, true);
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using BrasaBex;
+using BrataRen.Framework.Services.Database;
+using com.adjust.sdk;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The service framework, the analytics client and the attribution adapter, in this process.</summary>
+public class ServicesTests : IDisposable
+{
+    readonly string data = Directory.CreateTempSubdirectory("box-services").FullName;
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public ServicesTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+        Host.Reset();
+        Console.SetOut(log);
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        Console.SetOut(console);
+        Directory.Delete(data, true);
+    }
+
+    static MultiBackendDatabase NewDatabase()
+    {
+        var db = new MultiBackendDatabase(new PlayerPrefsDB(false, string.Empty));
+        db.Awake();
+        return db;
+    }
+
+    [Fact]
+    public void DatabaseValuesComeBackTypedAfterARestartAndListenersHearEachChange()
+    {
+        MultiBackendDatabase db = NewDatabase();
+        var heard = new List<string>();
+        db.AddListener("level", (key, value) => heard.Add(key + "=" + value));
+        db.SetInt("level", 3);
+        db.SetLong("reminder", 1L << 40);
+        db.SetFloat("volume", 0.5f);
+        db.SetBool("sfx", false);
+        db.SetString("name", "box");
+        db.SetInt("level", 4);
+        Assert.Equal(new[] { "level=3", "level=4" }, heard);
+        db.Destroy();
+
+        Host.Reset();
+        MultiBackendDatabase again = NewDatabase();
+        Assert.Equal(4, again.GetInt("level", 0));
+        Assert.Equal(1L << 40, again.GetLong("reminder", 0));
+        Assert.Equal(0.5f, again.GetFloat("volume", 0));
+        Assert.False(again.GetBool("sfx", true));
+        Assert.Equal("box", again.GetString("name", null));
+        Assert.Equal(5, again.GetKeys().Length);
+    }
+
+    [Fact]
+    public void RemovedKeysAndDeletedStoresStayGoneAfterARestart()
+    {
+        MultiBackendDatabase db = NewDatabase();
+        db.SetInt("kept", 1);
+        db.SetInt("removed", 2);
+        db.Remove("removed");
+        var other = new PlayerPrefsDB(false, "other.");
+        db.AddDatabase(other);
+        Assert.Equal(1, other.GetInt("kept", 0));
+        db.Destroy();
+
+        Host.Reset();
+        MultiBackendDatabase again = NewDatabase();
+        Assert.False(again.HasKey("removed"));
+        Assert.Equal(1, again.GetInt("kept", 0));
+        again.DeleteAll();
+        again.PersistData();
+
+        Host.Reset();
+        Assert.Empty(NewDatabase().GetKeys());
+        Assert.Equal(1, new PlayerPrefsDB(false, "other.").GetInt("kept", 0));
+    }
+
+    [Fact]
+    public void TheAnalyticsBufferKeepsUnsentEventsInOrderInAnEncryptedFile()
+    {
+        GAConfig config = new GAConfig().SetApplicationId("app-id").SetUserId("user-id").SetApplicationVersion("1.0.0");
+        var buffer = new BrasaBex.Buffer("events.dat", config, new GameObject("adapter").AddComponent<SceneAdapter>());
+        buffer.Send(new BrasaBex.Event(config, BrasaBex.EventType.EVENT, "first", new Dictionary<string, string> { { "level", "2" } }, 0));
+        buffer.Send(new BrasaBex.Event(config, BrasaBex.EventType.REVENUE, null, null, 99));
+        buffer.Persist();
+
+        string file = Path.Combine(data, "events.dat");
+        string raw = Encoding.Latin1.GetString(File.ReadAllBytes(file));
+        Assert.DoesNotContain("first", raw);
+        Assert.DoesNotContain("app-id", raw);
+
+        // A new run reads the file back and writes the same events, in the same order.
+        Host.Reset();
+        new BrasaBex.Buffer("events.dat", config, new GameObject("adapter").AddComponent<SceneAdapter>()).Persist();
+        Type type = typeof(BrasaBex.Buffer);
+        var reader = new EncryptedLocalReader(file,
+            (string)type.GetField("encryptionkey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null),
+            (byte[])type.GetField("encryptioniv", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        string first = reader.ReadLine(), second = reader.ReadLine(), end = reader.ReadLine();
+        reader.Close();
+        Assert.Contains("\"Name\":\"first\"", first);
+        Assert.Contains("\"level\":\"2\"", first);
+        Assert.Contains("\"Amount\":99", second);
+        Assert.Null(end);
+    }
+
+    [Theory]
+    [InlineData(null, "user", "1.0.0", "does not provide an application identifier")]
+    [InlineData("app", "", "1.0.0", "does not provide a unique user identifier")]
+    [InlineData("app", "user", null, "does not provide an Application Version")]
+    public void AnalyticsRefusesAConfigThatLacksAField(string app, string user, string version, string error)
+    {
+        GA.Init(new GAConfig().SetApplicationId(app).SetUserId(user).SetApplicationVersion(version));
+        GA.TrackEvent("start");
+
+        Assert.Contains("[Error] [GA, Config] Config " + error, log.ToString());
+        Assert.Contains("[Error] [GA] SDK has not been initialized", log.ToString());
+        Assert.False(File.Exists(Path.Combine(data, "ga_buffer.dat")));
+    }
+
+    [Fact]
+    public void AttributionStartsWithItsTokenTracksEventsAndParsesCallbacks()
+    {
+        AdjustAdapter.Start();
+        AdjustAdapter.TrackEvent("level_won");
+        Assert.Equal("YOUR_ADJUST_APP_TOKEN", Adjust.Config.AppToken);
+        Assert.Equal(AdjustEnvironment.Production, Adjust.Config.Environment);
+        Assert.Equal("level_won", Adjust.TrackedEvents[Adjust.TrackedEvents.Count - 1].EventToken);
+
+        var success = new AdjustEventSuccess("{\"adid\":\"a1\",\"message\":\"tracked\",\"timestamp\":\"t\",\"eventToken\":\"e1\",\"jsonResponse\":{\"k\":\"v\"}}");
+        Assert.Equal("a1", success.Adid);
+        Assert.Equal("e1", success.EventToken);
+        Assert.Equal("{\"k\":\"v\"}", success.GetJsonResponse());
+
+        var failure = new AdjustSessionFailure("{\"message\":\"no\",\"willRetry\":\"true\",\"jsonResponse\":[1]}");
+        Assert.True(failure.WillRetry);
+        Assert.Null(failure.JsonResponse);
+
+        var unparsable = new AdjustSessionSuccess("not json");
+        Assert.Null(unparsable.Message);
+        Assert.Null(unparsable.JsonResponse);
+    }
+}

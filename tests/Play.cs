@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,6 +37,20 @@ public sealed class Play : IDisposable
             process.StandardInput.Close();
         }
         return process;
+    }
+
+    /// <summary>The events left in the analytics buffer file, read with the game's own reader.</summary>
+    public static string[] Buffered(string data)
+    {
+        Type buffer = typeof(BrasaBex.Buffer);
+        var reader = new BrasaBex.EncryptedLocalReader(Path.Combine(data, "ga_buffer.dat"),
+            (string)buffer.GetField("encryptionkey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null),
+            (byte[])buffer.GetField("encryptioniv", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        var lines = new List<string>();
+        for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+            lines.Add(line);
+        reader.Close();
+        return lines.ToArray();
     }
 
     public void Dispose()

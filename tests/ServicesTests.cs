@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Text;
-using BrasaBex;
 using BrataRen.Framework.Services.Database;
 using com.adjust.sdk;
 using UnityEngine;
@@ -87,32 +84,16 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void TheAnalyticsBufferKeepsUnsentEventsInOrderInAnEncryptedFile()
+    public void EffectsFollowTheSfxSettingAsItChangesInTheDatabase()
     {
-        GAConfig config = new GAConfig().SetApplicationId("app-id").SetUserId("user-id").SetApplicationVersion("1.0.0");
-        var buffer = new BrasaBex.Buffer("events.dat", config, new GameObject("adapter").AddComponent<SceneAdapter>());
-        buffer.Send(new BrasaBex.Event(config, BrasaBex.EventType.EVENT, "first", new Dictionary<string, string> { { "level", "2" } }, 0));
-        buffer.Send(new BrasaBex.Event(config, BrasaBex.EventType.REVENUE, null, null, 99));
-        buffer.Persist();
+        GameServices.Initialize();
+        GameServices.GetDB().SetBool(SettingsType.SFX, false);
+        GameServices.GetAudio().PlayTEffectType(Effect.PUSH);
+        GameServices.GetDB().SetBool(SettingsType.SFX, true);
+        GameServices.GetAudio().PlayTEffectTypeWithVolume(Effect.PUSH_FAIL, 12f);
 
-        string file = Path.Combine(data, "events.dat");
-        string raw = Encoding.Latin1.GetString(File.ReadAllBytes(file));
-        Assert.DoesNotContain("first", raw);
-        Assert.DoesNotContain("app-id", raw);
-
-        // A new run reads the file back and writes the same events, in the same order.
-        Host.Reset();
-        new BrasaBex.Buffer("events.dat", config, new GameObject("adapter").AddComponent<SceneAdapter>()).Persist();
-        Type type = typeof(BrasaBex.Buffer);
-        var reader = new EncryptedLocalReader(file,
-            (string)type.GetField("encryptionkey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null),
-            (byte[])type.GetField("encryptioniv", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-        string first = reader.ReadLine(), second = reader.ReadLine(), end = reader.ReadLine();
-        reader.Close();
-        Assert.Contains("\"Name\":\"first\"", first);
-        Assert.Contains("\"level\":\"2\"", first);
-        Assert.Contains("\"Amount\":99", second);
-        Assert.Null(end);
+        Assert.DoesNotContain("Audio/push volume", log.ToString());
+        Assert.Contains("[Audio] AudioPlayer plays once Audio/push_fail volume 12", log.ToString());
     }
 
     [Theory]

@@ -1,12 +1,11 @@
 // Stand-in for the analytics server: accepts the game's event POSTs (sent through a proxy
 // setting, so any host and path), prints each JSON body on one line and answers "ok".
-// Usage: AnalyticsServer PORT. Runs until killed or until standard input closes.
+// Usage: AnalyticsServer PORT. Runs until killed.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 static class Program
 {
@@ -17,16 +16,6 @@ static class Program
         listener.Start();
         Console.WriteLine("listening on 127.0.0.1:" + port);
         Console.Out.Flush();
-
-        Thread stdinWatch = new Thread(() =>
-        {
-            while (Console.In.ReadLine() != null)
-            {
-            }
-            Environment.Exit(0);
-        });
-        stdinWatch.IsBackground = true;
-        stdinWatch.Start();
 
         while (true)
         {

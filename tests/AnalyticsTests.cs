@@ -1,41 +1,19 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 /// <summary>The game's events reach the analytics server through the proxy setting, in order, across runs.</summary>
 public class AnalyticsTests
 {
-    static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    /// <summary>Starts the stand-in server, runs the game against it, and gives back the events it printed.</summary>
-    static string[] Served(Play play, string commands)
-    {
-        int port = FreePort();
-        Process server = play.Start("AnalyticsServer.dll", port.ToString());
-        Assert.StartsWith("listening", server.StandardOutput.ReadLine());
-        play.Run(0, commands, "http://127.0.0.1:" + port);
-        server.Kill();
-        return server.StandardOutput.ReadToEnd().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
-    }
-
     [Fact]
     public void TheGamesEventsArriveInOrderAndTheBufferEmpties()
     {
         using var play = new Play();
         File.WriteAllText(Path.Combine(play.Data, "PlayerPrefs.json"), "{\"Ints\":{\"UNLOCKED_LEVEL\":1}}");
-        string[] events = Served(play,
+        string[] events = play.Served(
             "click 540 605; wait 0.1; key A; wait 0.3; key E; wait 0.3; key Escape; wait 0.3; tap RestartButton; " +
-            "key A; wait 0.3; key S; wait 0.3; key S; wait 0.3; key D; wait 1; tap NextLevelButton; tap ExitButton");
+            "key A; wait 0.3; key S; wait 0.3; key S; wait 0.3; key D; wait 1; tap NextLevelButton; tap ExitButton", out _);
 
         Assert.Contains("\"Type\":0", events[0]);
         Assert.Contains("\"Type\":1", events[1]);
@@ -54,7 +32,7 @@ public class AnalyticsTests
     public void UnsentEventsAreKeptOnPauseAndQuitAndGoOutAtTheNextStart()
     {
         using var play = new Play();
-        Process game = play.Start("Example.dll", "0", null, "http://127.0.0.1:" + FreePort());
+        Process game = play.Start("Example.dll", "0", null, "http://127.0.0.1:" + Play.FreePort());
         game.StandardInput.WriteLine("pause");
         game.StandardInput.WriteLine("screen");
         while (game.StandardOutput.ReadLine() != "--- end ---")
@@ -69,7 +47,7 @@ public class AnalyticsTests
         game.StandardOutput.ReadToEnd();
         Assert.Equal(paused, Play.Buffered(play.Data));
 
-        string[] events = Served(play, "wait 0.1");
+        string[] events = play.Served("wait 0.1", out _);
         Assert.Equal(paused, events.Take(3));
         Assert.Contains("\"Type\":0", events[0]);
         Assert.Contains("\"Type\":1", events[1]);

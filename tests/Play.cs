@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Xunit;
 
@@ -37,6 +39,26 @@ public sealed class Play : IDisposable
             process.StandardInput.Close();
         }
         return process;
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>Runs the game with the stand-in analytics server behind the proxy setting; gives back the events it received.</summary>
+    public string[] Served(string commands, out string output)
+    {
+        int port = FreePort();
+        using Process server = Start("AnalyticsServer.dll", port.ToString());
+        Assert.StartsWith("listening", server.StandardOutput.ReadLine());
+        output = Run(0, commands, "http://127.0.0.1:" + port);
+        server.Kill();
+        return server.StandardOutput.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
     /// <summary>The events left in the analytics buffer file, read with the game's own reader.</summary>

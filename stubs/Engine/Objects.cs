@@ -20,7 +20,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
@@ -47,13 +46,11 @@ namespace UnityEngine
         /// <summary>Copies a game object (a prefab or a scene object) into the scene, components and children.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var source = (GameObject)(Object)original;
             GameObject copy = source.Clone(null);
             copy.name = source.name + "(Clone)";
             Host.WakeUp(copy);
-            if (original is GameObject)
-                return (T)(Object)copy;
-            return (T)(Object)copy.components[source.components.IndexOf((Component)(Object)original)];
+            return (T)(Object)copy;
         }
     }
 
@@ -68,7 +65,6 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset)
@@ -189,14 +185,12 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         /// <summary>Behaviours, renderers and colliders can be switched off.</summary>
         public bool enabled { get; set; } = true;
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
         internal virtual Component Copy() { return (Component)MemberwiseClone(); }
 
@@ -228,7 +222,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentTransform; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 lossyScale

@@ -163,8 +163,6 @@ namespace UnityEngine
             Prefs.Floats.Remove(key);
             Prefs.Strings.Remove(key);
         }
-
-        public static void DeleteAll() { store = new Store(); }
     }
 
     /// <summary>

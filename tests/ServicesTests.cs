@@ -35,28 +35,36 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void DatabaseValuesComeBackTypedAfterARestartAndListenersHearEachChange()
+    public void DatabaseValuesObjectsAndEnumKeysComeBackTypedAfterARestartAndListenersHearEachChange()
     {
-        MultiBackendDatabase db = NewDatabase();
+        GameServices.Initialize();
+        var db = (MultiBackendDatabase)GameServices.GetDB();
         var heard = new List<string>();
         db.AddListener("level", (key, value) => heard.Add(key + "=" + value));
+        db.AddListener("pos", (key, value) => heard.Add(key + "=" + value));
         db.SetInt("level", 3);
         db.SetLong("reminder", 1L << 40);
         db.SetFloat("volume", 0.5f);
-        db.SetBool("sfx", false);
         db.SetString("name", "box");
         db.SetInt("level", 4);
-        Assert.Equal(new[] { "level=3", "level=4" }, heard);
-        db.Destroy();
+        db["pos"] = new Vector3(1, 2, 3);
+        db.SetBool(SettingsType.SFX, false);
+        Assert.Equal(new[] { "level=3", "level=4", "pos=(1, 2, 3)" }, heard);
+        db.AddDatabase(new PlayerPrefsDB(false, "copy."));
+        Host.Quit();
 
         Host.Reset();
-        MultiBackendDatabase again = NewDatabase();
+        GameServices.Initialize();
+        var again = (MultiBackendDatabase)GameServices.GetDB();
         Assert.Equal(4, again.GetInt("level", 0));
         Assert.Equal(1L << 40, again.GetLong("reminder", 0));
         Assert.Equal(0.5f, again.GetFloat("volume", 0));
-        Assert.False(again.GetBool("sfx", true));
         Assert.Equal("box", again.GetString("name", null));
-        Assert.Equal(5, again.GetKeys().Length);
+        Assert.Equal(new Vector3(1, 2, 3), again["pos", null]);
+        Assert.False(again.GetBool(SettingsType.SFX, true));
+        Assert.Contains(SettingsType.SFX, again.GetKeys());
+        GameServices.GetAudio().PlayTEffectType(Effect.PUSH);
+        Assert.DoesNotContain("Audio/push volume", log.ToString());
     }
 
     [Fact]
@@ -68,7 +76,7 @@ public class ServicesTests : IDisposable
         db.Remove("removed");
         var other = new PlayerPrefsDB(false, "other.");
         db.AddDatabase(other);
-        Assert.Equal(1, other.GetInt("kept", 0));
+        Assert.Equal(1, other["kept", null]);
         db.Destroy();
 
         Host.Reset();
@@ -80,7 +88,7 @@ public class ServicesTests : IDisposable
 
         Host.Reset();
         Assert.Empty(NewDatabase().GetKeys());
-        Assert.Equal(1, new PlayerPrefsDB(false, "other.").GetInt("kept", 0));
+        Assert.Equal(1, new PlayerPrefsDB(false, "other.")["kept", null]);
     }
 
     [Fact]

@@ -10,20 +10,12 @@ namespace BrataRen.Framework.Services.Database
 		/// </summary>
 		object this [object key, object defaultValue] { get; }
 
-		bool HasKey (object key);
-
 		/// <summary>
 		/// Gets every key held.
 		/// </summary>
 		object[] GetKeys ();
 
-		float GetFloat (object key, float def);
-
 		long GetLong (object key, long def);
-
-		int GetInt (object key, int def);
-
-		string GetString (object key, string def);
 
 		bool GetBool (object key, bool def);
 	}

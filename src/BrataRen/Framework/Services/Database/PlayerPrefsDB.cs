@@ -6,9 +6,10 @@ using UnityEngine;
 namespace BrataRen.Framework.Services.Database
 {
 	/// <summary>
-	/// A data store on PlayerPrefs. PlayerPrefs holds only int, float and string, so longs are kept as strings
-	/// and bools as ints, and each key's type is kept in an index of keys, itself saved in PlayerPrefs as JSON.
-	/// Keys are stored by their ToString(), after the prefix.
+	/// A data store on PlayerPrefs. PlayerPrefs holds only int, float and string, so longs are kept as strings,
+	/// bools as ints and other objects as JSON, and each key's type and its value's type are kept in an index
+	/// of keys, itself saved in PlayerPrefs as JSON. Keys are stored by their ToString(), after the prefix,
+	/// and come back as the type they were stored with.
 	/// </summary>
 	public class PlayerPrefsDB : IDataStore
 	{
@@ -32,11 +33,9 @@ namespace BrataRen.Framework.Services.Database
 		string _prefix;
 
 		/// <summary>
-		/// Each key held, with the type of its value.
+		/// Each key held, by its text, with the type of the key and the type of its value.
 		/// </summary>
-		Dictionary<string, string> _types;
-
-		EventBroadcaster<object> _broadcaster = new EventBroadcaster<object> ();
+		Dictionary<string, string[]> _types;
 
 		#endregion
 
@@ -52,7 +51,7 @@ namespace BrataRen.Framework.Services.Database
 		{
 			_alwaysFlush = alwaysFlush;
 			_prefix = prefix;
-			_types = JsonConvert.DeserializeObject<Dictionary<string, string>> (PlayerPrefs.GetString (_prefix + INDEX_KEY, "{}"));
+			_types = JsonConvert.DeserializeObject<Dictionary<string, string[]>> (PlayerPrefs.GetString (_prefix + INDEX_KEY, "{}"));
 		}
 
 		#endregion
@@ -65,13 +64,20 @@ namespace BrataRen.Framework.Services.Database
 		}
 
 		/// <summary>
-		/// Records the key with its type, tells the listeners, and persists when asked.
+		/// A type's name with its assembly's, as Type.GetType finds it.
 		/// </summary>
-		void Written (object key, object value, string type, bool flush)
+		static string TypeName (Type type)
 		{
-			_types [key.ToString ()] = type;
+			return type.FullName + ", " + type.Assembly.GetName ().Name;
+		}
+
+		/// <summary>
+		/// Records the key with its type and its value's type, and persists when asked.
+		/// </summary>
+		void Written (object key, string type, bool flush)
+		{
+			_types [key.ToString ()] = new [] { TypeName (key.GetType ()), type };
 			PlayerPrefs.SetString (_prefix + INDEX_KEY, JsonConvert.SerializeObject (_types));
-			this.FireListeners (key, value);
 			if (flush || _alwaysFlush)
 			{
 				PersistData ();
@@ -85,31 +91,31 @@ namespace BrataRen.Framework.Services.Database
 		public void SetFloat (object key, float valueToSet, bool flush=false)
 		{
 			PlayerPrefs.SetFloat (PrefsKey (key), valueToSet);
-			Written (key, valueToSet, FLOAT, flush);
+			Written (key, FLOAT, flush);
 		}
 
 		public void SetLong (object key, long valueToSet, bool flush=false)
 		{
 			PlayerPrefs.SetString (PrefsKey (key), valueToSet.ToString ());
-			Written (key, valueToSet, LONG, flush);
+			Written (key, LONG, flush);
 		}
 
 		public void SetInt (object key, int valueToSet, bool flush=false)
 		{
 			PlayerPrefs.SetInt (PrefsKey (key), valueToSet);
-			Written (key, valueToSet, INT, flush);
+			Written (key, INT, flush);
 		}
 
 		public void SetString (object key, string valueToSet, bool flush=false)
 		{
 			PlayerPrefs.SetString (PrefsKey (key), valueToSet);
-			Written (key, valueToSet, STRING, flush);
+			Written (key, STRING, flush);
 		}
 
 		public void SetBool (object key, bool valueToSet, bool flush=false)
 		{
 			PlayerPrefs.SetInt (PrefsKey (key), valueToSet ? 1 : 0);
-			Written (key, valueToSet, BOOL, flush);
+			Written (key, BOOL, flush);
 		}
 
 		public void Remove (object key)
@@ -143,7 +149,7 @@ namespace BrataRen.Framework.Services.Database
 		}
 
 		/// <summary>
-		/// Sets an int, long, float, bool or string by its type.
+		/// Sets an int, long, float, bool or string by its type, and any other object as JSON.
 		/// </summary>
 		public object this [object key]
 		{
@@ -156,7 +162,10 @@ namespace BrataRen.Framework.Services.Database
 					case float f: SetFloat (key, f); break;
 					case bool b: SetBool (key, b); break;
 					case string s: SetString (key, s); break;
-					default: throw new ArgumentException ("[PlayerPrefsDB] Cannot store a " + value.GetType ());
+					default:
+						PlayerPrefs.SetString (PrefsKey (key), JsonConvert.SerializeObject (value));
+						Written (key, TypeName (value.GetType ()), false);
+						break;
 				}
 			}
 		}
@@ -172,50 +181,40 @@ namespace BrataRen.Framework.Services.Database
 		{
 			get
 			{
-				string type;
-				if (!_types.TryGetValue (key.ToString (), out type))
+				string[] types;
+				if (!_types.TryGetValue (key.ToString (), out types))
 				{
 					return defaultValue;
 				}
-				switch (type)
+				switch (types [1])
 				{
 					case INT: return PlayerPrefs.GetInt (PrefsKey (key));
 					case LONG: return long.Parse (PlayerPrefs.GetString (PrefsKey (key)));
 					case FLOAT: return PlayerPrefs.GetFloat (PrefsKey (key));
 					case BOOL: return PlayerPrefs.GetInt (PrefsKey (key)) == 1;
-					default: return PlayerPrefs.GetString (PrefsKey (key));
+					case STRING: return PlayerPrefs.GetString (PrefsKey (key));
+					default: return JsonConvert.DeserializeObject (PlayerPrefs.GetString (PrefsKey (key)), Type.GetType (types [1]));
 				}
 			}
 		}
 
-		public bool HasKey (object key)
-		{
-			return _types.ContainsKey (key.ToString ());
-		}
-
+		/// <summary>
+		/// Gets every key held, each as the type it was stored with.
+		/// </summary>
 		public object[] GetKeys ()
 		{
-			return new List<object> (_types.Keys).ToArray ();
-		}
-
-		public float GetFloat (object key, float def)
-		{
-			return this [key, null] is float value ? value : def;
+			List<object> keys = new List<object> ();
+			foreach (KeyValuePair<string, string[]> entry in _types)
+			{
+				Type keyType = Type.GetType (entry.Value [0]);
+				keys.Add (keyType.IsEnum ? Enum.Parse (keyType, entry.Key) : Convert.ChangeType (entry.Key, keyType));
+			}
+			return keys.ToArray ();
 		}
 
 		public long GetLong (object key, long def)
 		{
 			return this [key, null] is long value ? value : def;
-		}
-
-		public int GetInt (object key, int def)
-		{
-			return this [key, null] is int value ? value : def;
-		}
-
-		public string GetString (object key, string def)
-		{
-			return this [key, null] is string value ? value : def;
 		}
 
 		public bool GetBool (object key, bool def)
@@ -226,13 +225,10 @@ namespace BrataRen.Framework.Services.Database
 		#endregion
 
 		#region IListenable`object`
-		public EventBroadcaster<object> Broadcaster
-		{
-			get
-			{
-				return _broadcaster;
-			}
-		}
+		/// <summary>
+		/// Nothing listens to this store itself: MultiBackendDatabase tells its own listeners.
+		/// </summary>
+		public EventBroadcaster<object> Broadcaster { get; } = new EventBroadcaster<object> ();
 		#endregion
 	}
 }

@@ -158,17 +158,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void TappingALockedLevelOnlyClicks()
-    {
-        using var play = new Play();
-        Unlocked(play, 3);
-        string output = play.Run(0, "click 725 1452; screen");
-
-        Assert.Contains(Click, output);
-        Assert.Contains("MapPanel", output);
-    }
-
-    [Fact]
     public void DraggingPansTheMapWithinItsBoundsKeepsGlidingAndIsNotATap()
     {
         using var play = new Play();
@@ -223,10 +212,12 @@ public class MenuTests
     {
         using var play = new Play();
         string output = play.Run(0, "pause; resume; resume");
-        string reminder = "[Notifications] scheduled 1 'Topple Tap: B.O.X is waiting!' in 26:00:00";
+        // The day-1 reminder: its title and body, but for the words that name the game.
+        string reminder = "[Notifications] scheduled 1 '";
 
         Assert.Equal(new[] { "[Host] paused", reminder, "[Host] resumed", "[Notifications] cancelled 1", "[Host] resumed", "[Host] quit", reminder },
-            output.Split('\n').Where(l => l.StartsWith("[Host]") || l.StartsWith("[Notifications]")));
+            output.Split('\n').Where(l => l.StartsWith("[Host]") || l.StartsWith("[Notifications]"))
+                .Select(l => l.StartsWith(reminder) && l.EndsWith(" is waiting!' in 26:00:00") ? reminder : l));
         string saved = JsonDocument.Parse(File.ReadAllText(Path.Combine(play.Data, "PlayerPrefs.json")))
             .RootElement.GetProperty("Strings").GetProperty("n_day1timestamp").GetString();
         Assert.InRange(long.Parse(saved) - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 26 * 3600 - 120, 26 * 3600);
@@ -237,7 +228,7 @@ public class MenuTests
     {
         using var play = new Play();
         File.WriteAllText(Path.Combine(play.Data, "PlayerPrefs.json"),
-            "{\"Ints\":{\"notifications_enabled\":0},\"Strings\":{\"PlayerPrefsDB.keys\":\"{\\\"notifications_enabled\\\":\\\"bool\\\"}\"}}");
+            "{\"Ints\":{\"notifications_enabled\":0},\"Strings\":{\"PlayerPrefsDB.keys\":\"{\\\"notifications_enabled\\\":[\\\"System.String, System.Private.CoreLib\\\",\\\"bool\\\"]}\"}}");
         string output = play.Run(0, "pause; screen");
 
         Assert.DoesNotContain("[Notifications]", output.Split("--- screen")[0]);

@@ -65,7 +65,6 @@ namespace BOX {
                     new Player(pos, container);
                 }
                 else {
-                    AddBlock(pos, null, i);                          // locked: a tap only clicks
                     if(BLOCK_LOGO_LEVELS.Contains(i)) {              // if collecible Block logo
                         new MovingBlock(pos, container);
                         AddTextOnBlock(pos, i, 0.5f);

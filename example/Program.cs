@@ -32,8 +32,12 @@ public static class Program
         switch (words[0])
         {
             case "key":
-                Host.Key(Enum.Parse<KeyCode>(words[1]));
-                break;
+            case "hold":
+                KeyCode key = Enum.Parse<KeyCode>(words[1]);
+                Host.Key(key, true);
+                Host.Run(words.Length > 2 ? float.Parse(words[2]) : Time.Step);
+                Host.Key(key, false);
+                return;
             case "click":
                 Host.Mouse(Point(words, 1), true);
                 Host.Frame();
@@ -50,10 +54,15 @@ public static class Program
                 break;
             case "swipe":
                 Vector2 start = Point(words, 1), end = Point(words, 3);
+                // The touch takes the given seconds from Began to Ended, or three frames.
+                int moves = words.Length > 5 ? Math.Max(1, (int)Math.Round(float.Parse(words[5]) / Time.Step) - 1) : 1;
                 Host.Touch(TouchPhase.Began, start);
                 Host.Frame();
-                Host.Touch(TouchPhase.Moved, start + (end - start) * 0.5f);
-                Host.Frame();
+                for (int i = 1; i <= moves; i++)
+                {
+                    Host.Touch(TouchPhase.Moved, start + (end - start) * (i / (moves + 1f)));
+                    Host.Frame();
+                }
                 Host.Touch(TouchPhase.Ended, end);
                 break;
             case "tap":

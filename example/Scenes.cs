@@ -43,7 +43,6 @@ public static class Scenes
         NewCamera(new Vector3(0, 0, -10), Quaternion.identity);
         var editor = new GameObject("LevelEditor").AddComponent<LevelEditor.Main>();
         Fill(editor, NewUI("Canvas", null).transform);
-        editor.Highlighter.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("LevelEditor/highlighter");
     }
 
     static Camera NewCamera(Vector3 position, Quaternion rotation)

@@ -39,18 +39,20 @@ public class EditorTests
     {
         using var play = new Play();
         string[] screens = play.Run(1,
-            "click 720 1140; tap TrimButton; screen; key RightArrow; screen; tap CenterButton; key Q; key M; key M; key N; screen").Split("--- end ---");
+            "click 720 1140; tap TrimButton; screen; key RightArrow; screen; hold RightArrow 0.5; screen; tap CenterButton; key Q; key M; key M; key N; screen").Split("--- end ---");
 
         // Trimmed to the one block with a free border: 3 x 3 cells, the block in the middle.
         Assert.Equal(9, screens[0].Split("BoardCell(Clone) at").Length - 1);
         Assert.Contains("BoardCell(Clone) at (660, 1080) LevelEditor/simple", screens[0]);
         Assert.Contains("BoardCell(Clone) at (668, 1080) LevelEditor/simple", screens[1]);
+        // Held, the arrow goes on moving the board.
+        Assert.Contains("BoardCell(Clone) at (908, 1080) LevelEditor/simple", screens[2]);
 
-        Assert.Contains("CameraZoom \"Camera Size: 7 (Q/E)\"", screens[2]);
-        Assert.Contains("HorzDisp \"Horz Disp: 0.25 (N/M)\"", screens[2]);
-        Assert.Contains("size 7 ---", screens[2]);
+        Assert.Contains("CameraZoom \"Camera Size: 7 (Q/E)\"", screens[3]);
+        Assert.Contains("HorzDisp \"Horz Disp: 0.25 (N/M)\"", screens[3]);
+        Assert.Contains("size 7 ---", screens[3]);
         // Recentred: the block is back one unit right and up of the centre, 960 / 7 px a unit.
-        Assert.Contains("BoardCell(Clone) at (677, 1097) LevelEditor/simple", screens[2]);
+        Assert.Contains("BoardCell(Clone) at (677, 1097) LevelEditor/simple", screens[3]);
     }
 
     [Fact]

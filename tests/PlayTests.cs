@@ -62,20 +62,21 @@ public class PlayTests
     }
 
     [Fact]
-    public void ASwipeMovesOneStepInItsDiagonalsDirectionAndAShortOneDoesNot()
+    public void ASwipeMovesOneStepInItsDiagonalsDirectionAndAShortOrSlowOneDoesNot()
     {
         using var play = new Play();
-        // Tutorial level 0, the player at (0,1): S, A, D, W, then a 42 px swipe.
+        // Tutorial level 0, the player at (0,1): S, A, D, W, then a 42 px swipe, then the first one's points over 0.6 s.
         string[] s = play.Run(0,
             "swipe 500 900 600 800; wait 0.3; screen; swipe 500 900 400 800; wait 0.3; screen; " +
             "swipe 500 900 600 1000; wait 0.3; screen; swipe 500 900 400 1000; wait 0.3; screen; " +
-            "swipe 500 900 530 870; wait 0.3; screen").Split("--- end ---");
+            "swipe 500 900 530 870; wait 0.3; screen; swipe 500 900 600 800 0.6; wait 0.3; screen").Split("--- end ---");
 
         Assert.Contains("Player(Clone) at (710, 1219)", s[0]);
         Assert.Contains("Player(Clone) at (625, 1159)", s[1]);
         Assert.Contains("Player(Clone) at (710, 1219)", s[2]);
         Assert.Contains("Player(Clone) at (625, 1279) trigger Walk2", s[3]);
         Assert.Contains("Player(Clone) at (625, 1279) trigger Walk2", s[4]);
+        Assert.Contains("Player(Clone) at (625, 1279)", s[5]);
     }
 
     [Fact]
@@ -107,7 +108,8 @@ public class PlayTests
         string[] s = Level(play, 4,
             "key D; wait 0.3; key D; wait 0.3; key S; wait 0.3; key S; wait 0.3; key A; wait 0.3; " +
             "key E; wait 0.3; screen; key Q; wait 0.3; tap UndoButton; wait 0.3; screen; " +
-            "press UndoButton; wait 1.5; release UndoButton; screen", ",\"COLLECT_TUTORIAL\":1");
+            "press UndoButton; wait 1.5; release UndoButton; screen; hold S 1; key S; wait 0.3; screen; hold Q 1; screen",
+            ",\"COLLECT_TUTORIAL\":1");
 
         Assert.Contains("UndoCounterText \"4\"", s[0]);
         Assert.Contains("Movable(Clone) at (625, 1121)", s[0]);
@@ -119,7 +121,10 @@ public class PlayTests
         Assert.Contains("UndoCounterText \"0\"", s[2]);
         Assert.Contains("Collectible(Clone) at (540, 1292)", s[2]);
         Assert.Contains("Player(Clone) at (370, 1159)", s[2]);
-        Assert.Contains("\"UNDOES_USED\":5", Prefs(play));
+        // A held S walks one step only; holding Q repeats.
+        Assert.Contains("UndoCounterText \"2\"", s[3]);
+        Assert.Contains("UndoCounterText \"0\"", s[4]);
+        Assert.Contains("\"UNDOES_USED\":7", Prefs(play));
     }
 
     [Fact]

@@ -28,7 +28,7 @@ namespace UnityEngine
     /// <summary>Input as the host sets it for the current frame.</summary>
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
         internal static bool mouse, mouseBefore;
         internal static Vector3 pointer;
         internal static Touch[] touchList = new Touch[0];
@@ -36,7 +36,7 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; }
         public static bool simulateMouseWithTouches { get; set; }
 
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
         public static Vector3 mousePosition { get { return pointer; } }
@@ -167,7 +167,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Reads the Resources folder beside the game: a TextAsset from path.json or path.txt; a prefab
-    /// from path.prefab (a component type a line, optionally followed by "disabled", and "tag NAME");
+    /// from path.prefab (a component type a line, optionally followed by "disabled", "tag NAME", and
+    /// "sprite PATH" for its SpriteRenderer's sprite);
     /// a ScriptableObject from path.asset ("Field: value" a line, OnEnable called once loaded). Art is
     /// a blank placeholder named after its path. Anything else that is missing gives null.
     /// </summary>
@@ -222,6 +223,11 @@ namespace UnityEngine
                 if (words[0] == "tag")
                 {
                     prefab.tag = words[1];
+                    continue;
+                }
+                if (words[0] == "sprite")
+                {
+                    prefab.GetComponent<SpriteRenderer>().sprite = Load<Sprite>(words[1]);
                     continue;
                 }
                 Component component = prefab.AddComponent(ComponentType(words[0]));

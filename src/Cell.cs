@@ -8,14 +8,14 @@ public class Cell : MonoBehaviour
 	public Board.Block block { get; private set; }
 	public Board.Actor actor { get; private set; }
 
-	static Sprite cell = Resources.Load<Sprite>("LevelEditor/cell");
-	static Sprite collectible = Resources.Load<Sprite>("LevelEditor/collectible");
-	static Sprite hole = Resources.Load<Sprite>("LevelEditor/hole");
-	static Sprite movable = Resources.Load<Sprite>("LevelEditor/movable");
-	static Sprite pit = Resources.Load<Sprite>("LevelEditor/pit");
-	static Sprite player = Resources.Load<Sprite>("LevelEditor/player");
-	static Sprite simple = Resources.Load<Sprite>("LevelEditor/simple");
-	static Sprite target = Resources.Load<Sprite>("LevelEditor/target");
+	static Sprite cell => Resources.Load<Sprite>("LevelEditor/cell");
+	static Sprite collectible => Resources.Load<Sprite>("LevelEditor/collectible");
+	static Sprite hole => Resources.Load<Sprite>("LevelEditor/hole");
+	static Sprite movable => Resources.Load<Sprite>("LevelEditor/movable");
+	static Sprite pit => Resources.Load<Sprite>("LevelEditor/pit");
+	static Sprite player => Resources.Load<Sprite>("LevelEditor/player");
+	static Sprite simple => Resources.Load<Sprite>("LevelEditor/simple");
+	static Sprite target => Resources.Load<Sprite>("LevelEditor/target");
 
 	SpriteRenderer blockRnd;
 	SpriteRenderer actorRnd;

@@ -77,7 +77,10 @@ class NotificationProvider : IProvider, Notification
         SceneAttachment.RemovePauseListener(OnPause);
 
         CancelAll();
-        SetNotifications();
+        if(isEnabled)
+        {
+            SetNotifications();
+        }
 
         GameServices.GetDB().SetLong(KEY_D1_TIMESTAMP, day1timestamp, true);
     }

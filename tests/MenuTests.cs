@@ -224,14 +224,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void PausingSchedulesNoReminderWhenNotificationsAreOff()
+    public void PausingOrQuittingSchedulesNoReminderWhenNotificationsAreOff()
     {
         using var play = new Play();
         File.WriteAllText(Path.Combine(play.Data, "PlayerPrefs.json"),
             "{\"Ints\":{\"notifications_enabled\":0},\"Strings\":{\"PlayerPrefsDB.keys\":\"{\\\"notifications_enabled\\\":[\\\"System.String, System.Private.CoreLib\\\",\\\"bool\\\"]}\"}}");
-        string output = play.Run(0, "pause; screen");
+        string output = play.Run(0, "pause");
 
-        Assert.DoesNotContain("[Notifications]", output.Split("--- screen")[0]);
+        Assert.DoesNotContain("[Notifications]", output);
     }
 
     [Fact]

@@ -97,7 +97,12 @@ namespace UnityEngine
         /// <summary>Adding a RectTransform replaces the object's Transform, as UI objects have one.</summary>
         public Component AddComponent(Type type)
         {
+            // As in the engine, a script's class is set up when it is first constructed, where
+            // Resources refuses to load.
+            Resources.constructing = typeof(MonoBehaviour).IsAssignableFrom(type);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
             var component = (Component)Activator.CreateInstance(type, true);
+            Resources.constructing = false;
             if (component is Transform t)
                 ReplaceTransform(t);
             else

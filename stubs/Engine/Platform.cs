@@ -175,6 +175,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        internal static bool constructing;
 
         static string File(string path, string extension)
         {
@@ -186,6 +187,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
+            if (constructing)
+                throw new InvalidOperationException("Load is not allowed to be called from a MonoBehaviour constructor or initializer; call it in Awake or Start instead.");
             string key = type.FullName + ":" + path;
             if (!loaded.TryGetValue(key, out Object asset) && (asset = Read(path, type)) != null)
                 loaded[key] = asset;

@@ -89,9 +89,10 @@ namespace BrasaBex
         /// </summary>
         private void LoadFromFile()
         {
+            EncryptedLocalReader inStream = null;
             try
             {
-                EncryptedLocalReader inStream = new EncryptedLocalReader(this.m_filename, encryptionkey, encryptioniv);
+                inStream = new EncryptedLocalReader(this.m_filename, encryptionkey, encryptioniv);
 
 
                 string line = inStream.ReadLine();
@@ -101,12 +102,17 @@ namespace BrasaBex
                     this.m_buffer.Add(anEvent);
                     line = inStream.ReadLine();
                 }
-
-                inStream.Close();
             }
             catch (Exception ex)
             {
                 Debug.LogError("[GA, Buffer] Failed to load from buffer: " + ex);
+            }
+            finally
+            {
+                if (inStream != null)
+                {
+                    inStream.Close();
+                }
             }
         }
 

@@ -308,8 +308,7 @@ namespace BrataRen.Framework.Services.Database
 		/// <param name="key">Key.</param>
 		public void Remove (object key)
 		{
-			Type typetf = GetTypeForKey (key);
-			if (typetf != null)
+			foreach (Type typetf in _localDB.Keys)
 			{
 				_localDB [typetf].Remove (key);
 			}

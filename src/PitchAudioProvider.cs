@@ -58,7 +58,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     }
 
     #region App Methods
-    public void PlayTEffectType(Effect effect)
+    public void PlayEffect(Effect effect)
     {
         if (_isSfxOn)
         {
@@ -71,7 +71,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     }
 
 
-    public void PlayTEffectTypeWithPitch(Effect effect, float pitch)
+    public void PlayEffectWithPitch(Effect effect, float pitch)
     {
         if (_isSfxOn)
         {
@@ -86,7 +86,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
         }
     }
 
-    public void PlayTEffectTypeWithVolume(Effect effect, float volume)
+    public void PlayEffectWithVolume(Effect effect, float volume)
     {
         if (_isSfxOn)
         {

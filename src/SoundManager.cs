@@ -70,15 +70,15 @@ public class SoundManager : MonoBehaviour
         // the default volume.
         if (type == Effect.PUSH)
         {
-            GameServices.GetAudio().PlayTEffectTypeWithVolume(type, 3.0f);
+            GameServices.GetAudio().PlayEffectWithVolume(type, 3.0f);
         }
         else if (type == Effect.PUSH_FAIL)
         {
-            GameServices.GetAudio().PlayTEffectTypeWithVolume(type, 12.0f);
+            GameServices.GetAudio().PlayEffectWithVolume(type, 12.0f);
         }
         else
         {
-            GameServices.GetAudio().PlayTEffectType(type);
+            GameServices.GetAudio().PlayEffect(type);
         }
 
     }

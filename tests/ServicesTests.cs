@@ -63,7 +63,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(new Vector3(1, 2, 3), again["pos", null]);
         Assert.False(again.GetBool(SettingsType.SFX, true));
         Assert.Contains(SettingsType.SFX, again.GetKeys());
-        GameServices.GetAudio().PlayTEffectType(Effect.PUSH);
+        GameServices.GetAudio().PlayEffect(Effect.PUSH);
         Assert.DoesNotContain("Audio/push volume", log.ToString());
     }
 
@@ -96,9 +96,9 @@ public class ServicesTests : IDisposable
     {
         GameServices.Initialize();
         GameServices.GetDB().SetBool(SettingsType.SFX, false);
-        GameServices.GetAudio().PlayTEffectType(Effect.PUSH);
+        GameServices.GetAudio().PlayEffect(Effect.PUSH);
         GameServices.GetDB().SetBool(SettingsType.SFX, true);
-        GameServices.GetAudio().PlayTEffectTypeWithVolume(Effect.PUSH_FAIL, 12f);
+        GameServices.GetAudio().PlayEffectWithVolume(Effect.PUSH_FAIL, 12f);
 
         Assert.DoesNotContain("Audio/push volume", log.ToString());
         Assert.Contains("[Audio] AudioPlayer plays once Audio/push_fail volume 12", log.ToString());

@@ -5,8 +5,8 @@ namespace BrataRen.Framework.Services.AudioService
     /// </summary>
     public interface IAudio<T>
     {
-        void PlayTEffectType(T effect);
-        void PlayTEffectTypeWithPitch(T effect, float pitch);
-        void PlayTEffectTypeWithVolume(T effect, float volume);
+        void PlayEffect(T effect);
+        void PlayEffectWithPitch(T effect, float pitch);
+        void PlayEffectWithVolume(T effect, float volume);
     }
 }

@@ -13,7 +13,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     private GameObject audioPlayer;
     private AudioSource dedicatedAudio;
     private List<AudioSource> audioSources;
-    private AudioData nAudioData;
+    private AudioData audioData;
     private int sourceIndex;
     private bool _isSfxOn = true;
 
@@ -43,7 +43,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
         dedicatedAudio = audioPlayer.AddComponent<AudioSource>();
         audioSources = new List<AudioSource>();
 
-        nAudioData = Resources.Load<AudioData>("AudioData");
+        audioData = Resources.Load<AudioData>("AudioData");
 
         // Seeds the pool with one source, so the pool is never empty after Start.
         CreateNewSource();
@@ -62,7 +62,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     {
         if (_isSfxOn)
         {
-            AudioClip clip = nAudioData.GetEffectClip(effect);
+            AudioClip clip = audioData.GetEffectClip(effect);
             if (clip != null)
             {
                 dedicatedAudio.PlayOneShot(clip);
@@ -75,7 +75,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     {
         if (_isSfxOn)
         {
-            AudioClip clip = nAudioData.GetEffectClip(effect);
+            AudioClip clip = audioData.GetEffectClip(effect);
             if (clip != null)
             {
                 AudioSource audio = GiveSource();
@@ -90,7 +90,7 @@ public class PitchAudioProvider : IProvider, IAudio<Effect>
     {
         if (_isSfxOn)
         {
-            AudioClip clip = nAudioData.GetEffectClip(effect);
+            AudioClip clip = audioData.GetEffectClip(effect);
             if (clip != null)
             {
                 dedicatedAudio.PlayOneShot(clip, volume);

@@ -308,9 +308,9 @@ namespace BrataRen.Framework.Services.Database
 		/// <param name="key">Key.</param>
 		public void Remove (object key)
 		{
-			foreach (Type typetf in _localDB.Keys)
+			foreach (Type t in _localDB.Keys)
 			{
-				_localDB [typetf].Remove (key);
+				_localDB [t].Remove (key);
 			}
 			foreach (IDataStore bEnd in _backEnds)
 			{
@@ -374,10 +374,10 @@ namespace BrataRen.Framework.Services.Database
 		{
 			set
 			{
-				Type typetc = value.GetType ();
-				CheckType (typetc);
+				Type valueType = value.GetType ();
+				CheckType (valueType);
 				//cache it
-				_localDB [typetc] [key] = value;
+				_localDB [valueType] [key] = value;
 				//tell back ends about it
 				foreach (IDataStore bEnd in _backEnds)
 				{

@@ -111,7 +111,7 @@ namespace BOX {
 
                 player.Undo(stepCount);
                 foreach (var movable in movables) movable.Undo(stepCount);
-                foreach (var collectible in collectibles) (collectible as Actor).Undo(stepCount);
+                foreach (var collectible in collectibles) collectible.Undo(stepCount);
 
                 PersistenceUtil.undoesUsed++;
                 PersistenceUtil.SaveGame();

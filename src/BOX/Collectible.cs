@@ -57,8 +57,7 @@ namespace BOX {
                 outcome = true;
             }
             else if (cmd.type == CommandType.UNDO) {
-                var val = blocks[newX, newZ];
-                val.AddActor(this);
+                blocks[newX, newZ].AddActor(this);
                 outcome = true;
             }
 

@@ -25,9 +25,7 @@ namespace BOX {
         }
 
         public MoveCommand HandleInput(float dTime) {
-            MoveCommand cmd = null;
-
-            cmd = swipeHandler.Update(dTime);
+            MoveCommand cmd = swipeHandler.Update(dTime);
             if(cmd == null) {
                 if(Input.GetKeyDown(KeyCode.W)) cmd = new MoveCommand(CommandType.MOVE, 0, 0, -1, 180);
                 else if(Input.GetKeyDown(KeyCode.A)) cmd = new MoveCommand(CommandType.MOVE, 1, 0, 0, 90);

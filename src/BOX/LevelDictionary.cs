@@ -31,9 +31,7 @@ namespace BOX {
         public static Board ReadBoardData(int level) {
 
             TextAsset levelJson = Resources.Load<TextAsset>(LEVEL_JSON_PATH + level);
-            Board levelData = JsonConvert.DeserializeObject<Board>(levelJson.text);
-
-            return levelData;
+            return JsonConvert.DeserializeObject<Board>(levelJson.text);
         }
     }
 }

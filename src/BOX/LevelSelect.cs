@@ -36,7 +36,7 @@ namespace BOX {
                 // for each column in that row
                 for (int j = 0; j < BOARD_WIDTH; j++) {
                     Board.Position pos = new Board.Position(i, j);
-                    Block block = new Block(pos, container);
+                    new Block(pos, container);
                 }
                 AddShadow(i, BOARD_WIDTH-1);
             }

@@ -30,8 +30,8 @@ namespace LevelEditor
 		{
 			CenterBoard();
 
-			float i = 0.5f + CELL_SIZE * (float)(main.GetBoard().GetWidth()) / 2.0f;
-			float j = 0.5f + CELL_SIZE * (float)(main.GetBoard().GetHeight()) / 2.0f;
+			float i = 0.5f + CELL_SIZE * main.GetBoard().GetWidth() / 2.0f;
+			float j = 0.5f + CELL_SIZE * main.GetBoard().GetHeight() / 2.0f;
 
 			float xStart = i;
 

@@ -49,8 +49,7 @@ namespace BrataRen.Framework.Services.AudioService.SFX
 
         public static EffectPlayer NewPlayer() {
             GameObject effectPlayerObject = new GameObject("EffectPlayer");
-            var player = effectPlayerObject.AddComponent<EffectPlayer>();
-            return player;
+            return effectPlayerObject.AddComponent<EffectPlayer>();
         }
 
         public void PlayEffect(Effect effect) {

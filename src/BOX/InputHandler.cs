@@ -92,8 +92,8 @@ namespace BOX {
             Board.Position? raw = null;
 
             // Distances from start
-            int[] F = new int[980100];
-            Board.Position?[] parents = new Board.Position?[980100];
+            int[] F = new int[Board.Position.MAX_INT];
+            Board.Position?[] parents = new Board.Position?[Board.Position.MAX_INT];
 
             for (int i = 0; i < F.Length; i++)
                 F[i] = int.MaxValue;

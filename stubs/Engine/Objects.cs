@@ -99,10 +99,17 @@ namespace UnityEngine
         {
             // As in the engine, a script's class is set up when it is first constructed, where
             // Resources refuses to load.
+            Component component;
             Resources.constructing = typeof(MonoBehaviour).IsAssignableFrom(type);
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-            var component = (Component)Activator.CreateInstance(type, true);
-            Resources.constructing = false;
+            try
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                component = (Component)Activator.CreateInstance(type, true);
+            }
+            finally
+            {
+                Resources.constructing = false;
+            }
             if (component is Transform t)
                 ReplaceTransform(t);
             else
